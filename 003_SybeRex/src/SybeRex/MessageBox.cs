@@ -1,0 +1,12 @@
+namespace SybeRex
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class MessageBox
+    {
+        public MessageBox()
+        {
+        }
+    }
+}
