@@ -205,7 +205,7 @@ namespace OneStopProgrammer
                 return false;
             }
 
-            CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer, "-CommandFile D:\\_Work\\SFW\\OneStopProgrammer\\OneStopProgrammer\\ConnectCheck.txt", ".");
+            CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer, "-CommandFile \"" + SybeRex.Module.GetCurrentModuleFilePath() + "ConnectCheck.txt\"", ".");
             cmdExe.EnableRedirectStandardError();
             cmdExe.EnableRedirectStandardOutput();
             cmdExe.Run();
@@ -247,7 +247,7 @@ namespace OneStopProgrammer
                 return "error";
             }
 
-            CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer, "-CommandFile E:\\OneStopProgrammer\\OneStopProgrammer\\CheckDeviceID.txt", ".");
+            CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer, "-CommandFile \"" + SybeRex.Module.GetCurrentModuleFilePath() + "CheckDeviceID.txt\"", ".");
             cmdExe.EnableRedirectStandardError();
             cmdExe.EnableRedirectStandardOutput();
             cmdExe.Run();
@@ -297,7 +297,7 @@ namespace OneStopProgrammer
 
             Thread.Sleep(500);
 
-            CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer, "-CommandFile E:\\OneStopProgrammer\\OneStopProgrammer\\WriteDeviceID.txt", ".");
+            CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer, "-CommandFile \"" + SybeRex.Module.GetCurrentModuleFilePath() + "WriteDeviceID.txt\"", ".");
             cmdExe.EnableRedirectStandardError();
             cmdExe.EnableRedirectStandardOutput();
             cmdExe.Run();
@@ -332,7 +332,7 @@ namespace OneStopProgrammer
             string pt2 = hexStr.Substring(4, 8);
             string pt3 = hexStr.Substring(12, 8);
 
-            string path = "E:\\OneStopProgrammer\\OneStopProgrammer\\WriteDeviceID.txt";
+            string path = SybeRex.Module.GetCurrentModuleFilePath() + "WriteDeviceID.txt";
             
             if (File.Exists(path))
             {
