@@ -200,7 +200,7 @@ namespace OneStopProgrammer
         {
             AutoClosingMessageBox.Show("Printing Barcode...", "OneStopProgrammer", 3000);
             string strSend = string.Empty;
-            string strLocalIP = "\\172.30.1.13";
+            string strLocalIP = @"\\172.30.1.13";
             deviceId = LabelData(deviceId);
             // ZPL: ^XA starts and ^XZ ends the label; ^BC prints the ID as a Code 128 barcode with
             // its text below.
@@ -213,6 +213,11 @@ namespace OneStopProgrammer
             try
             {
                 dialog.PrintQueue = new PrintQueue(new PrintServer(strLocalIP), "ZDesigner ZD230-203dpi ZPL");
+
+                if (!RawPrinterHelper.SendStringToPrinter(dialog.PrintQueue.FullName, strSend))
+                {
+                    MessageBox.Error("Error");
+                }
             }
             catch (Exception e)
             {
