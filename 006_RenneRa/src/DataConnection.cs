@@ -119,10 +119,10 @@ namespace RenneRa
             catch (System.Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message.ToString());
+                return null;
             }
 
-            // Returns null only when there is no open connection. If Fill throws, the set comes
-            // back with no tables or is partly filled, so callers must check Tables.Count.
+            // Returns null when there is no open connection or when Fill throws.
             return dset; //다량 검색
         }
 
@@ -179,8 +179,7 @@ namespace RenneRa
                 DataSet? dset = QueryTable(queryString, parameters);
 
                 if (dset == null) return null;
-                // A failed fill leaves no table, which gives null here. A query that matches no
-                // rows still gives a table, so it yields an empty list.
+                // A query that matches no rows still gives a table, so it yields an empty list.
                 if (dset.Tables.Count == 0) return null;
 
                 List<string> list = new List<string>();
@@ -240,8 +239,6 @@ namespace RenneRa
                 DataSet? dset = QueryTable(queryString, parameters);
                 if (dset == null) return null;
 
-                // If the fill failed there is no table, and this index throws; the catch below
-                // turns that into null.
                 DataTable dtable = dset.Tables[0];
                 if (dtable.Rows.Count == 0) return null;
 
