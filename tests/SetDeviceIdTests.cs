@@ -47,12 +47,27 @@ namespace OneStopProgrammer.Tests
         }
 
         [Fact]
-        public void WritesNoFileWithoutThePlaceholder()
+        public void WritesTheIdInTheFirstRecord()
+        {
+            File.WriteAllText(Path.Combine(mDir, "in.hex"), HexFile.Substring(HexFile.IndexOf(":1000100")));
+
+            RunSetDeviceId($"\"{mDir}/in.hex\" AB125000A1 \"{mDir}/out.hex\"");
+
+            Assert.Equal(":1000100000114142313235303030413122334455C4", File.ReadAllLines(Path.Combine(mDir, "out.hex"))[0]);
+        }
+
+        [Fact]
+        public void WritesNoFileWithoutThePlaceholderOrForAnIdOfAnotherLength()
         {
             File.WriteAllText(Path.Combine(mDir, "in.hex"), HexFile.Replace("4142433132334241", "0000000000000000"));
 
             // The program ran: it prints 41 and 0A first.
             Assert.StartsWith("41", RunSetDeviceId($"\"{mDir}/in.hex\" AB125000A1 \"{mDir}/out.hex\""));
+            Assert.False(File.Exists(Path.Combine(mDir, "out.hex")));
+
+            // The ID is written over the placeholder in place, so it must be as long.
+            File.WriteAllText(Path.Combine(mDir, "in.hex"), HexFile);
+            RunSetDeviceId($"\"{mDir}/in.hex\" AB1250 \"{mDir}/out.hex\"");
             Assert.False(File.Exists(Path.Combine(mDir, "out.hex")));
         }
 

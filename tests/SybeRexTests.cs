@@ -42,5 +42,19 @@ namespace OneStopProgrammer.Tests
             Assert.Equal("err\n", cmdExe.mError);
             Assert.Equal(3, cmdExe.mExitCode);
         }
+
+        [Fact]
+        public void CommandExecutorReturnsWhenTheErrorOutputFillsItsPipe()
+        {
+            // 200000 bytes of error output come before any standard output.
+            var cmdExe = new CommandExecutor("sh", "-c \"head -c 200000 /dev/zero >&2; echo out\"", null);
+            cmdExe.EnableRedirectStandardOutput();
+            cmdExe.EnableRedirectStandardError();
+
+            var run = System.Threading.Tasks.Task.Run(() => cmdExe.Run());
+            Assert.True(run.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("out\n", cmdExe.mOutput);
+            Assert.Equal(200000, cmdExe.mError.Length);
+        }
     }
 }

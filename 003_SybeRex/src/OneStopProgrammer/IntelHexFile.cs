@@ -29,7 +29,7 @@ namespace OneStopProgrammer
 
         /// <summary>
         /// Both strings become uppercase hex of their UTF-8 bytes. An ID of a different length
-        /// overwrites fewer or more characters than the placeholder covers.
+        /// is refused, since it is written over the placeholder in place.
         /// </summary>
         public bool ReplaceDeviceID(string deviceId)
         {
@@ -45,6 +45,11 @@ namespace OneStopProgrammer
                     Debug.WriteLine("AllText is null.");
                     return false;
                 }
+                if (newString.Length != oldString.Length)
+                {
+                    Debug.WriteLine(newString + ", Length differs from " + oldString + ".");
+                    return false;
+                }
 
                 // Only the first occurrence is replaced.
                 int pos = AllText.IndexOf(oldString);
@@ -56,10 +61,9 @@ namespace OneStopProgrammer
 
                 AllText = SybeRex.String.ReplaceAtPosition(AllText, pos, newString);
 
-                // Searches backward by 42 characters for the record's colon. This assumes the
-                // placeholder lies within that window of a line start; pos below 42 makes IndexOf
-                // throw, which is caught.
-                var lineStartPos = AllText.IndexOf(":", pos - 42);  // Start: 42
+                // Searches from 42 characters back, or from the start of the text, for the record's
+                // colon. This assumes the placeholder lies within that window of a line start.
+                var lineStartPos = AllText.IndexOf(":", Math.Max(0, pos - 42));  // Start: 42
                 if (lineStartPos < 0)
                 {
                     Debug.WriteLine("Line Start(:), Not Found.");

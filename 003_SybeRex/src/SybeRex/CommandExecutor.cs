@@ -54,20 +54,22 @@ namespace SybeRex
 
             mProcess.Start();
 
-            // Standard output is read to the end before standard error. A child that fills the
-            // error pipe while this side waits on output can stall both.
+            // Standard error is read on its own task while output is read here, so a child that
+            // fills either pipe cannot stall the other.
+            var error = mProcess.StartInfo.RedirectStandardError ? mProcess.StandardError.ReadToEndAsync() : null;
             if (mProcess.StartInfo.RedirectStandardOutput) {
                 mOutput = mProcess.StandardOutput.ReadToEnd();
             }
             if (mProcess.StartInfo.RedirectStandardError) {
-                mError = mProcess.StandardError.ReadToEnd();
+                mError = error.Result;
             }
             // Waits after the reads, because waiting first could block on a full redirected pipe.
             mProcess.WaitForExit();
 
             mExitCode = mProcess.ExitCode;
+            mProcess.Dispose();
 
-            return mProcess.ExitCode;
+            return mExitCode;
         }
     }
 }

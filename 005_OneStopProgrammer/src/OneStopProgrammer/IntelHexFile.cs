@@ -28,8 +28,7 @@ namespace OneStopProgrammer
         // Replace Device ID at firmware file
         public bool ReplaceDeviceID(string deviceId)
         {
-            // Marker and ID are compared as hex text; an ID of another length shifts bytes in the
-            // record.
+            // Marker and ID are compared as hex text; an ID of another length is refused.
             return ReplaceString(SybeRex.String.StringToHexString("ABC123BACH"), SybeRex.String.StringToHexString(deviceId));
         }
 
@@ -40,6 +39,11 @@ namespace OneStopProgrammer
                 if (this.AllText == null)
                 {
                     Debug.WriteLine("AllText is null.");
+                    return false;
+                }
+                if (newString.Length != oldString.Length)
+                {
+                    Debug.WriteLine(newString + ", Length differs from " + oldString + ".");
                     return false;
                 }
 
@@ -54,7 +58,7 @@ namespace OneStopProgrammer
                 this.AllText = SybeRex.String.ReplaceAtPosition(this.AllText, index, newString);
 
                 // The start (:) of the record holding the string lies no more than 42 characters before it
-                int lineStartIndex = AllText.IndexOf(":", index - 42);
+                int lineStartIndex = AllText.IndexOf(":", Math.Max(0, index - 42));
                 if (lineStartIndex < 0)
                 {
                     Debug.WriteLine("Line Start(:), Not Found.");

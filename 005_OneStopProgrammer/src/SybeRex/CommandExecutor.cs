@@ -53,20 +53,22 @@ namespace SybeRex
 
             // Throws if the tool cannot be started; the caller gets no -1 in that case.
             mProcess.Start();
+            // Error is read on its own task while output is drained here, so a tool that fills
+            // either pipe cannot block the other.
+            var error = mProcess.StartInfo.RedirectStandardError ? mProcess.StandardError.ReadToEndAsync() : null;
             if (mProcess.StartInfo.RedirectStandardOutput)
             {
-                // Output is drained fully before error, so a tool that fills the error pipe while
-                // both are redirected can block here.
                 mOutput = mProcess.StandardOutput.ReadToEnd();
             }
             if (mProcess.StartInfo.RedirectStandardError)
             {
-                mError = mProcess.StandardError.ReadToEnd();
+                mError = error.Result;
             }
             // Waited after reading, since ReadToEnd only returns once the tool closes its stream.
             mProcess.WaitForExit();
             mExitCode = mProcess.ExitCode;
-            return mProcess.ExitCode;
+            mProcess.Dispose();
+            return mExitCode;
         }
     }
 }
