@@ -19,7 +19,7 @@ namespace RenneRa
                 sql_conn.Open();
             }
             catch (Exception e)
-            { }
+            { throw; }
             ;
         }
 
@@ -82,7 +82,7 @@ namespace RenneRa
             try
             { da.Fill(dt); }
             catch (Exception e)
-            { }
+            { throw; }
             ;
             da.Dispose();
 
@@ -153,6 +153,8 @@ namespace RenneRa
         {
             DataSet dataSet = QueryTable(queryString, parameters);
             DataRow[] rows = dataSet.Tables[0].Select();
+            if (rows.Length == 0)
+                return null;
             string value = rows[0][0].ToString();
 
             return value;
