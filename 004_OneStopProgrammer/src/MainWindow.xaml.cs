@@ -85,18 +85,17 @@ namespace OneStopProgrammer
             }
             else
             {
-                // In auto mode one pass runs first and blocks until its worker thread ends; the
-                // click is then raised again, so the handler keeps repeating for as long as
-                // CheckFirmware reports a device.
-                startToProgramLoop();
-
+                // In auto mode a pass runs only with a device connected and blocks until its
+                // worker thread ends; the click is then posted again behind the worker's updates,
+                // so the handler keeps repeating for as long as CheckFirmware reports a device.
                 if (!isConnectSafeTag)
                 {
                     debugOut.WriteLine("No device connected. Stopping firmware programming.");
                 }
                 else
                 {
-                    buttonStartToProgram.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                    startToProgramLoop();
+                    Dispatcher.BeginInvoke((Action)(() => buttonStartToProgram.RaiseEvent(new RoutedEventArgs(Button.ClickEvent))));
                 }
             }
 

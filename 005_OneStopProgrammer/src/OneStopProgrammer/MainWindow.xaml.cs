@@ -61,18 +61,18 @@ namespace OneStopProgrammer
 			}
 			else
 			{
-				startToProgramLoop(); 
-
 				if(deviceOk == false)
 				{
 					myTraceListener.WriteLine("No device connected. Stopping firmware programming.");
 					return;
 				}
 
-				// Raising Click again starts the next auto cycle only after the previous worker
-				// has been joined. Each cycle checks the connection again, so the loop ends when
+				startToProgramLoop(); 
+
+				// Click is posted again once the previous worker has been joined, behind the
+				// updates it posted. Each cycle checks the connection again, so the loop ends when
 				// CheckFirmware reports no device.
-				buttonStartToProgram.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+				Dispatcher.BeginInvoke((Action)(() => buttonStartToProgram.RaiseEvent(new RoutedEventArgs(Button.ClickEvent))));
 			}
 		}
 
