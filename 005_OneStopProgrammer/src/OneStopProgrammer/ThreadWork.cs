@@ -12,7 +12,7 @@ namespace OneStopProgrammer
     /// <summary>
     /// Runs the programming sequences on a worker thread. Every UI change is posted with
     /// win.Dispatcher.BeginInvoke, so it runs later on the UI thread in posting order, and this
-    /// thread does not wait for it.
+    /// thread does not wait for it; only the manual flow waits for the ID write.
     /// </summary>
     public class ThreadWork
     {
@@ -23,9 +23,8 @@ namespace OneStopProgrammer
         static int devNum;
 
         /// <summary>
-        /// Manual flow: check the ID slot, flash the MCU firmware, queue the ID write, optionally
-        /// flash Bluetooth, then report success and print the barcode. Exceptions only reach debug
-        /// output.
+        /// Manual flow: check the ID slot, flash the MCU firmware, write the ID, optionally flash
+        /// Bluetooth, then report success and print the barcode. An exception fails the run.
         /// </summary>
         public static void ThreadFunction_Normal(MainWindow win, string deviceId, string deviceType, string firmwarePath, string bluetoothPath)
         {
@@ -58,6 +57,11 @@ namespace OneStopProgrammer
                         skipFirmware = true;
                     }
                 }
+                else
+                {   // "error": whether an ID is written is unknown.
+                    win.Dispatcher.BeginInvoke((Action)(() => win.OnProgramFailed()));
+                    return;
+                }
 
                 if (!skipFirmware)
                 {
@@ -73,9 +77,13 @@ namespace OneStopProgrammer
 
                     win.Dispatcher.BeginInvoke((Action)(() => trace.WriteLine("Writing DeviceId in progress...")));
                     // WriteDeviceId must run on the UI thread because it reads textBlockDeviceID.
-                    // Posts run in order, so it finishes before the success and barcode posts
-                    // queued below.
-                    win.Dispatcher.BeginInvoke((Action)(() => ThreadWork.WriteDeviceId(win)));
+                    // Invoke at Normal priority runs it after the posts above and waits for its
+                    // result, so a failed write fails the run.
+                    if (!win.Dispatcher.Invoke(() => ThreadWork.WriteDeviceId(win), DispatcherPriority.Normal))
+                    {
+                        win.Dispatcher.BeginInvoke((Action)(() => win.OnProgramFailed()));
+                        return;
+                    }
                 }
 
                 // A null or empty bluetoothPath skips the Bluetooth step entirely.
@@ -104,12 +112,18 @@ namespace OneStopProgrammer
                     }
                 }
 
+                // A declined overwrite was reported as cancelled above; it gets no success and no
+                // barcode.
+                if (skipFirmware)
+                    return;
+
                 win.Dispatcher.BeginInvoke((Action)(() => win.OnProgramSuccessful()));
                 win.Dispatcher.BeginInvoke((Action)(() => win.PrintBarcode(deviceId)));
             }
             catch (Exception e)
             {
                 Debug.WriteLine(e.Message);
+                win.Dispatcher.BeginInvoke((Action)(() => win.OnProgramFailed()));
             }
         }
 
@@ -159,6 +173,11 @@ namespace OneStopProgrammer
                         cancelled = true;
                     }
                 }
+                else
+                {   // "error": whether an ID is written is unknown.
+                    win.Dispatcher.BeginInvoke((Action)(() => win.OnProgramFailed()));
+                    return;
+                }
 
                 if (!cancelled)
                 {
@@ -179,6 +198,8 @@ namespace OneStopProgrammer
             catch (Exception e)
             {
                 Debug.WriteLine(e.Message);
+                win.Dispatcher.BeginInvoke((Action)(() => win.OnProgramFailed()));
+                return;
             }
 
             if (!cancelled)
@@ -407,7 +428,7 @@ namespace OneStopProgrammer
             }
             CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer,
                            "-device " + "STM32L431CC"
-                           + " -CommandFile " + firmwarePath, ".");
+                           + " -CommandFile \"" + firmwarePath + "\"", ".");
             cmdExe.EnableRedirectStandardError();
             cmdExe.EnableRedirectStandardOutput();
             cmdExe.Run();
@@ -451,8 +472,8 @@ namespace OneStopProgrammer
             }
 
             CommandExecutor cmdExe = new CommandExecutor(firmwareProgrammer,
-                           "-f nrf52 --program " + hexFile
-                           + " --chiperase --verify", ".");
+                           "-f nrf52 --program \"" + hexFile
+                           + "\" --chiperase --verify", ".");
             cmdExe.EnableRedirectStandardError();
             cmdExe.EnableRedirectStandardOutput();
             cmdExe.Run();
