@@ -49,9 +49,8 @@ namespace OneStopProgrammer
             }
             else
             {
-                // Off the UI thread this touches the control directly, which WPF rejects with an
-                // exception.
-                append();
+                // Off the UI thread the text is posted to the control's own thread.
+                output.Dispatcher.BeginInvoke(append);
             }
         }
 

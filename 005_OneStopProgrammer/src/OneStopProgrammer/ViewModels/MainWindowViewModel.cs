@@ -20,9 +20,13 @@ namespace OneStopProgrammer.ViewModels
         {
             try
             {
-                // Entry 0 is "" so there is a blank choice; ReloadSites keeps it in Sites too. If
-                // the query throws, Sites stays null.
+                // Entry 0 is "" so there is a blank choice; ReloadSites keeps it in Sites too. Both
+                // lists are made before the query, so they exist even if it fails.
                 Companies = new ObservableCollection<string>
+                {
+                    ""
+                };
+                Sites = new ObservableCollection<string>()
                 {
                     ""
                 };
@@ -35,11 +39,6 @@ namespace OneStopProgrammer.ViewModels
                         Companies.Add(table);
                     }
                 }
-
-                Sites = new ObservableCollection<string>()
-                {
-                    ""
-                };
             }
             catch (Exception e)
             {
@@ -54,7 +53,7 @@ namespace OneStopProgrammer.ViewModels
 
         /// <summary>
         /// Rebuilds Sites as "" followed by the sites whose 회사명 equals company. A null or empty
-        /// company leaves only "". Always returns true.
+        /// company, or a failed query, leaves only "". Always returns true.
         /// </summary>
         public bool ReloadSites(string company)
         {
@@ -66,7 +65,8 @@ namespace OneStopProgrammer.ViewModels
                 if (cn != null)
                 {
                     var tables = cn.QueryTable("Site", "작업현장명", "회사명", company);
-                    foreach (var table in tables)
+                    // A failed query gives null, which leaves only "".
+                    foreach (var table in tables ?? new System.Collections.Generic.List<string>())
                     {
                         Sites.Add(table);
                     }
