@@ -175,7 +175,15 @@ namespace OneStopProgrammer
 
 			PrintDialog printDialog = new PrintDialog();
 
-			printDialog.PrintQueue = new PrintQueue(new PrintServer(@"\\172.30.1.49"), "ZDesigner ZD230-203dpi ZPL");
+			// An unreachable print server throws here; the label is still sent to the printer by name.
+			try
+			{
+				printDialog.PrintQueue = new PrintQueue(new PrintServer(@"\\172.30.1.49"), "ZDesigner ZD230-203dpi ZPL");
+			}
+			catch (Exception exception)
+			{
+				Debug.WriteLine(exception.Message);
+			}
 
 
 			if (SybeRex.RawPrinterHelper.SendStringToPrinter("ZDesigner ZD230-203dpi ZPL", ZPLEncodedString) == false)

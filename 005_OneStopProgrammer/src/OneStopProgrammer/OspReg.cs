@@ -10,10 +10,10 @@ namespace OneStopProgrammer
         public static void SetString(string keyName, string stringValue)
         {
             // step1 : Open or Create SubKey
-            RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
+            using RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
             // CreateSubKey opens the key if it exists and creates it otherwise, so writes work on
             // a first run.
-            RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
+            using RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
 
             // step2 : Write String Value into the registry entry.
             appKey.SetValue(keyName, stringValue, RegistryValueKind.String);
@@ -22,8 +22,8 @@ namespace OneStopProgrammer
         public static void SetDWord(string keyName, int dwordValue)
         {
             // step1 : Open or Create SubKey
-            RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
-            RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
+            using RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
+            using RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
 
             // step2 : Write DWord Value into the registry entry.
             appKey.SetValue(keyName, dwordValue, RegistryValueKind.DWord);
@@ -31,20 +31,16 @@ namespace OneStopProgrammer
 
         public static string GetString(string keyName)
         {
-            RegistryKey rootKey;
-            RegistryKey appKey;
-            rootKey = Registry.CurrentUser.CreateSubKey("Software");
-            appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
+            using RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
+            using RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
             // Returns null when the value does not exist.
             return (string)appKey.GetValue(keyName);
         }
 
         public static int GetDWord(string keyName)
         {
-            RegistryKey rootKey;
-            RegistryKey appKey;
-            rootKey = Registry.CurrentUser.CreateSubKey("Software");
-            appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
+            using RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
+            using RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
             // Unboxing a missing value (null) to int throws, so callers must handle a missing
             // entry.
             return (int)appKey.GetValue(keyName);
