@@ -63,7 +63,7 @@ namespace OneStopProgrammer
 
                 // Searches from 42 characters back, or from the start of the text, for the record's
                 // colon. This assumes the placeholder lies within that window of a line start.
-                var lineStartPos = AllText.IndexOf(":", Math.Max(0, pos - 42));  // Start: 42
+                var lineStartPos = AllText.IndexOf(":", Math.Max(0, pos - 42));
                 if (lineStartPos < 0)
                 {
                     Debug.WriteLine("Line Start(:), Not Found.");

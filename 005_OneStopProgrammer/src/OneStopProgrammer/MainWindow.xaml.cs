@@ -35,7 +35,7 @@ namespace OneStopProgrammer
 			DataContext = mMainWindowViewModel;  //  obtain data context for binding.
 		}
 
-        // step-mf2 : Start firmware programming. 
+        // Start firmware programming.
         private void buttonStartToProgram_Click(object sender, RoutedEventArgs e)
         {
             MyTraceListener myTraceListener = new MyTraceListener(textBoxStatus);
@@ -45,7 +45,7 @@ namespace OneStopProgrammer
             // index, all read back from the UI text.
             textBlockDeviceID.Text = textBoxSignature.Text + comboBoxDeviceType.Text + textBlockYearString.Text + textBlockDeviceIndex.Text;
             
-            // step-mf2a : Check if a device connected or not.  
+            // Check if a device connected or not.
             bool deviceOk = ThreadWork.CheckFirmware();
 
 			if(checkAuto.IsChecked == false)
@@ -76,12 +76,12 @@ namespace OneStopProgrammer
 			}
 		}
 
-		// step-mf2aa : Program a single device.  
+		// Program a single device.
 		public void startToProgram()
         {
             MyTraceListener myTraceListener = new MyTraceListener(textBoxStatus);
 
-			// step-mf1 : Increment device ID if Device Fields Changed. 
+			// Increment device ID if Device Fields Changed.
 			if (mDeviceFieldsChanged == true) {
 				// reallocateDeviceID reads the prefix from the old textBlockDeviceID, so it must
 				// run before resetDeviceID rebuilds the text from the new fields.
@@ -90,7 +90,7 @@ namespace OneStopProgrammer
 				mDeviceFieldsChanged = false;
 			}
 
-			// step-mf2 : Insert a device into database. 
+			// Insert a device into database.
 			bool result = InsertRowIntoTableDevices();
 			if (result == false) {
 				SybeRex.MessageBox.Error("Can't insert a row into 'Devices' table for " + textBlockDeviceID.Text + ".");
@@ -104,7 +104,7 @@ namespace OneStopProgrammer
 
 			buttonStartToProgram.IsEnabled = false;
 
-			// step-mf3 : Start firmware programming in a worker thread. 
+			// Start firmware programming in a worker thread.
 			string deviceId = textBlockDeviceID.Text;
 			string deviceType = comboBoxDeviceType.Text;
 			Thread threadOfSync = new Thread(() => ThreadWork.ThreadFunction_Normal(this, deviceId, deviceType, mFilePathFirmware, mFilePathBluetooth));
@@ -115,12 +115,12 @@ namespace OneStopProgrammer
 			ThreadWork.getHex(deviceId);
 		}
 
-		// step-mf2ab : Program a device and wait until it is done.  
+		// Program a device and wait until it is done.
 		public void startToProgramLoop()
 		{
 			MyTraceListener myTraceListener = new MyTraceListener(textBoxStatus);
 
-			// step-mf1 : Increment device ID if Device Fields Changed. 
+			// Increment device ID if Device Fields Changed.
 			if (mDeviceFieldsChanged == true)
 			{
 				reallocateDeviceID();
@@ -128,7 +128,7 @@ namespace OneStopProgrammer
 				mDeviceFieldsChanged = false;
 			}
 
-			// step-mf2 : Insert a device into database. 
+			// Insert a device into database.
 			bool result = InsertRowIntoTableDevices();
 			if (result == false)
 			{
@@ -140,7 +140,7 @@ namespace OneStopProgrammer
 
 			buttonStartToProgram.IsEnabled = false;
 
-			// step-mf3 : Start firmware programming in a worker thread. 
+			// Start firmware programming in a worker thread.
 			string deviceId = textBlockDeviceID.Text;
 			string deviceType = comboBoxDeviceType.Text;
 			Thread threadOfSync = new Thread(() => ThreadWork.ThreadFunction_Auto(this, deviceId, mFilePathFirmware));

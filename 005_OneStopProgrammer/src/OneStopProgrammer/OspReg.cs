@@ -9,23 +9,23 @@ namespace OneStopProgrammer
         // "CurrentUser\Software\Safeware\One-Stop Programmer"
         public static void SetString(string keyName, string stringValue)
         {
-            // step1 : Open or Create SubKey
+            // Open or Create SubKey
             using RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
             // CreateSubKey opens the key if it exists and creates it otherwise, so writes work on
             // a first run.
             using RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
 
-            // step2 : Write String Value into the registry entry.
+            // Write String Value into the registry entry.
             appKey.SetValue(keyName, stringValue, RegistryValueKind.String);
         }
 
         public static void SetDWord(string keyName, int dwordValue)
         {
-            // step1 : Open or Create SubKey
+            // Open or Create SubKey
             using RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software");
             using RegistryKey appKey = rootKey.CreateSubKey(@"Safeware\One-Stop Programmer");
 
-            // step2 : Write DWord Value into the registry entry.
+            // Write DWord Value into the registry entry.
             appKey.SetValue(keyName, dwordValue, RegistryValueKind.DWord);
         }
 
