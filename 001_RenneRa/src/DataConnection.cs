@@ -34,18 +34,18 @@ namespace RenneRa
         }
      
     
-        public int ExecuteCommand(string commantText)
+        public int ExecuteCommand(string commandText)
 
         {
-            return ExecuteCommand(commantText, new MySqlParameter[0]);
+            return ExecuteCommand(commandText, new MySqlParameter[0]);
         }
 
-        protected int ExecuteCommand(string commantText, params MySqlParameter[] parameters)
+        protected int ExecuteCommand(string commandText, params MySqlParameter[] parameters)
         {
             try
             {
                 sql_cmd = sql_conn.CreateCommand();
-                sql_cmd.CommandText = commantText;
+                sql_cmd.CommandText = commandText;
                 sql_cmd.Parameters.AddRange(parameters);
                 try
                 {

@@ -303,13 +303,13 @@ namespace OneStopProgrammer
 
                 // 회사 목록을 받아와서 대상 회사인지 검사 
                 DataConnection dc = new DataConnection(ConfigData.ConnectionString);
-                List<string> companList = dc.QueryTable2("select company from usercompany where userid='sklink'");
+                List<string> companyList = dc.QueryTable2("select company from usercompany where userid='sklink'");
                 dc.Close();
 
-                Debug.WriteLine("sklink company list: " + companList?.ToString());
+                Debug.WriteLine("sklink company list: " + companyList?.ToString());
 
                 // A null list throws here, and the catch turns that into false.
-                if (companList.Contains(comboBoxCompany.Text))
+                if (companyList.Contains(comboBoxCompany.Text))
                     return th.InsertRow(list) >= 0;
                 else
                 {

@@ -74,7 +74,7 @@ namespace RenneRa
         }
 
 
-        public int ExecuteCommand(string commantText)
+        public int ExecuteCommand(string commandText)
         {
             int rtnval;
 
@@ -84,7 +84,7 @@ namespace RenneRa
             try
             {
                 // The single command is reused, so each call replaces the previous text.
-                sql_cmd.CommandText = commantText;
+                sql_cmd.CommandText = commandText;
                 rtnval = sql_cmd.ExecuteNonQuery();
             }
             catch (System.Exception ex)
