@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MySql.Data.MySqlClient;
 using System.Data;
-using System.Collections.Generic;
 
 namespace RenneRa
 {

@@ -151,14 +151,14 @@ namespace SybeRex
         {
             int val;
 
-            val = (int)hex;
+            val = hex;
 
             if (hex <= '9')
-                val -= (int)'0';
+                val -= '0';
             else if (hex <= 'F')
-                val -= (int)'A' - 10;
+                val -= 'A' - 10;
             else if (hex <= 'f')
-                val -= (int)'a' - 10;
+                val -= 'a' - 10;
 
             // Any character outside 0-9, A-F and a-f ends up outside 0..15 and throws, e.g. 'g'
             // gives 16 and ' ' gives a negative value.

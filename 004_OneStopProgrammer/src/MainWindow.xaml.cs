@@ -146,8 +146,7 @@ namespace OneStopProgrammer
                 // control can only be read on the thread that created it.
                 string deviceId = textBlockDeviceID.Text;
                 string deviceType = comboBoxDeviceType.Text;
-                ThreadStart thr1 = () => ThreadWork.ThreadFunction_Normal(this, deviceId, deviceType, mFilePathFirmware, mFilePathBluetooth);
-                Thread newThread = new Thread(thr1);
+                Thread newThread = new Thread(() => ThreadWork.ThreadFunction_Normal(this, deviceId, deviceType, mFilePathFirmware, mFilePathBluetooth));
                 newThread.Start();
 
                 Debug.WriteLine("DeviceID : " + deviceId);

@@ -41,7 +41,7 @@ namespace RenneRa
             }
             catch (System.Exception   ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex.Message.ToString());
+                System.Diagnostics.Debug.WriteLine(ex.Message);
                 // Both fields are cleared, so later calls return -1 or null instead of touching a
                 // half-opened connection.
                 sql_conn = null;
@@ -69,7 +69,7 @@ namespace RenneRa
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex.Message.ToString());
+                System.Diagnostics.Debug.WriteLine(ex.Message);
             }
         }
 
@@ -89,7 +89,7 @@ namespace RenneRa
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex.Message.ToString());
+                System.Diagnostics.Debug.WriteLine(ex.Message);
                 rtnval = -1;
             }
 
@@ -118,7 +118,7 @@ namespace RenneRa
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex.Message.ToString());
+                System.Diagnostics.Debug.WriteLine(ex.Message);
                 return null;
             }
 
@@ -183,9 +183,7 @@ namespace RenneRa
                 if (dset.Tables.Count == 0) return null;
 
                 List<string> list = new List<string>();
-                DataTable dtable = new DataTable();
-
-                dtable = dset.Tables[0];
+                DataTable dtable = dset.Tables[0];
                 foreach (DataRow drows in dtable.Rows)
                 {
                     // Only the first column is kept, and NULL cells become "".
@@ -196,7 +194,7 @@ namespace RenneRa
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex.Message.ToString());
+                System.Diagnostics.Debug.WriteLine(ex.Message);
                 return null;
             }
         }
@@ -249,7 +247,7 @@ namespace RenneRa
             }
             catch (System.Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex.Message.ToString());
+                System.Diagnostics.Debug.WriteLine(ex.Message);
                 return null;
             }
         }

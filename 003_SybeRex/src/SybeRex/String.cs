@@ -82,7 +82,7 @@ namespace SybeRex
 
         public static int GetHexVal(char hex)
         {
-            int val = (int)hex;
+            int val = hex;
             // Maps 0-9, A-F and a-f by ASCII offset. For example, 'B' (66) gives 66 - 55 = 11.
             // Other characters yield wrong values rather than an error.
             return val - (val < 58 ? 48 : (val < 97 ? 55 : 87));
@@ -107,8 +107,7 @@ namespace SybeRex
                 charsOrg[pos + i] = charsNew[i];
             }
 
-            orgStr = new string(charsOrg);
-            return orgStr;
+            return new string(charsOrg);
         }
     }
 }

@@ -197,13 +197,7 @@ namespace OneStopProgrammer
         }
 
 		public string LabelData(string deviceId)
-
 		{
-
-
-
-
-
 			// Invariant culture keeps the '-' separators and Latin digits. Split gives year, month
 			// and "dd HH:mm:ss", so the day is the first two characters of the third part.
 			String today = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);

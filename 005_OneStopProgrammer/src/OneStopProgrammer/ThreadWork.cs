@@ -567,8 +567,7 @@ namespace OneStopProgrammer
             dlg.Title = dialogTitle;
             dlg.Multiselect = false;
             dlg.Filter = "Exe files (*.exe)|*.exe|All files (*.*)|*.*";
-            var result = (dlg.ShowDialog() == true);
-            if (result)
+            if (dlg.ShowDialog() == true)
             {
                 var pgmPath = dlg.FileName;
                 OspReg.SetString(regKeyName, pgmPath);

@@ -81,7 +81,7 @@ namespace OneStopProgrammer.SybeRex
 
         public static int GetHexVal(char hex)
         {
-            int val = (int)hex;
+            int val = hex;
             // Subtracts 48 for '0'-'9', 55 for 'A'-'F' and 87 for 'a'-'f', so 'B' gives 66 - 55 =
             // 11. Other characters are not rejected.
             return val - (val < 58 ? 48 : (val < 97 ? 55 : 87));
@@ -104,9 +104,7 @@ namespace OneStopProgrammer.SybeRex
             {
                 charArray[pos + i] = newChar[i];
             }
-            orgStr = new string(charArray);
-
-            return orgStr;
+            return new string(charArray);
         }
     }
 }
