@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts MariaDB on this machine for the tests and the RenneRa example: installs it from Debian's
 # packages when it is missing, runs it on 127.0.0.1 with its own data folder, and creates the
-# database rennera from 006_RenneRa/src/rennera.sql with the local user rennera.
+# database rennera from RenneRa/src/rennera.sql with the local user rennera.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
@@ -34,7 +34,7 @@ if ! mariadb-admin --socket="$SOCKET" ping >/dev/null 2>&1; then
     done
 fi
 
-mariadb --socket="$SOCKET" < 006_RenneRa/src/rennera.sql
+mariadb --socket="$SOCKET" < RenneRa/src/rennera.sql
 mariadb --socket="$SOCKET" -e "CREATE USER IF NOT EXISTS 'rennera'@'127.0.0.1' IDENTIFIED BY 'rennera';
     GRANT ALL ON rennera.* TO 'rennera'@'127.0.0.1';"
 echo "MariaDB: server=127.0.0.1;port=$DB_PORT;user=rennera;password=rennera;database=rennera;SslMode=None"
